@@ -1,7 +1,7 @@
 namespace RENBEMEX.MIS.UI
 {
     using RENBEMEX.Common;
-    using RENBEMEX.Common.Constants;
+    using static RENBEMEX.Common.Constants;
     using RENBEMEX.Common.Events;
     using RENBEMEX.MIS.DeliveryAgent;
     using RENBEMEX.MIS.InteropsHandler;
@@ -663,7 +663,7 @@ namespace RENBEMEX.MIS.UI
             TCPDeliveryServer.startMarketToday.WaitOne();
             if (
                 ExecuteApplication.bAppExeExists(Environment.CurrentDirectory.ToString() + @"\MISDlls\ReservedFeedHandler\ReservedFeedHandler.exe")
-                && !ExecuteApplication.IsAppRunning("ReservedFeedHandler.exe")
+                && !ExecuteApplication.IsAppRunning("ReservedFeedHandler")
                 && ExecuteApplication.ExecuteIPCApp(Environment.CurrentDirectory.ToString() + @"\MISDlls\ReservedFeedHandler\ReservedFeedHandler.exe")
               )
             {
@@ -881,7 +881,6 @@ namespace RENBEMEX.MIS.UI
             // constant, not only the password flag, is saved in its current state. Cancelling
             // either dialog returns early, before this point, and the file is left alone.
             string sConstantsFilePath = System.Environment.CurrentDirectory.ToString() + "\\MISDlls\\Constants.xml";
-            System.IO.File.GetAccessControl(sConstantsFilePath);
             System.IO.File.Delete(sConstantsFilePath);
             Constants.ConstantsObj.Save(sConstantsFilePath);
 

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using RENBEMEX.ODIN.MISServer.Left.Storage;
 using RENBEMEX.ODIN.MISServer.Left;
 using RENBEMEX.MIS.Distributor;
-using RENBEMEX.Common.Constants;
+using static RENBEMEX.Common.Constants;
 using RENBEMEX.Common;
 
 namespace RENBEMEX.MIS.UI

@@ -379,7 +379,9 @@ namespace RENBEMEX.MIS.UI
 
 							InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexMarketSegmentId].Value.ToString() ) ] = nSequentialStepFactor;
 
-							dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexStepCount].Value = nSequentialStepFactor.ToString();
+							// Written only when it differs: Mono raises CellValueChanged on every write.
+							if( !nSequentialStepFactor.ToString().Equals( dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexStepCount].Value ) )
+								dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexStepCount].Value = nSequentialStepFactor.ToString();
 						                                                               
 						}
 						    
