@@ -708,11 +708,13 @@ namespace RENBEMEX.MIS.UI
         private void menuItemShowStatistics_Click(object sender, EventArgs e)
         {
             formStatistics.Show();
+            formStatistics.Activate();
         }
 
         private void menuItemShowStoreContents_Click(object sender, EventArgs e)
         {
             this.formStoreContents.Show();
+            this.formStoreContents.Activate();
         }
         #endregion
 
