@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net.Sockets;
 using System.Text;
 using RENBEMEX.ODIN.MISServer.Left.MISPackets;
@@ -40,9 +41,15 @@ namespace StandIns
                     else
                         Send(stream, MISPacket.Subscribe, Segment(args[i]), Token(args[i]), null);
                 }
-                MISPacket packet;
-                while ((packet = MISPacket.ReadFrom(stream)) != null)
-                    Console.WriteLine("received TransCode " + packet.TransCode + " " + packet.ScripKey + " TimeStamp " + packet.TimeStamp + " : " + Encoding.ASCII.GetString(packet.Data));
+                try
+                {
+                    MISPacket packet;
+                    while ((packet = MISPacket.ReadFrom(stream)) != null)
+                        Console.WriteLine("received TransCode " + packet.TransCode + " " + packet.ScripKey + " TimeStamp " + packet.TimeStamp + " : " + Encoding.ASCII.GetString(packet.Data));
+                }
+                catch (IOException)
+                {
+                }
                 Console.WriteLine("connection closed");
             }
             return 0;
