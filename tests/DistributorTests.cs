@@ -204,5 +204,21 @@ namespace RENBEMEX.MIS.UI.Tests
                 InfoDistributor.StepBroadcastIndexSettings[1] = step;
             }
         }
+    
+        [Fact]
+        public void RoundRobinWithoutOverrideWaitsWhileLivePacketsFlow()
+        {
+            Start(FeedHandlerType.SBS_UDPDistributor);
+            m_Store.Add(TestSupport.Packet(MISPacket.MBOMBP, 1, 1, 1));
+            m_Distributor.SetRoundRobinState(true, false);
+            DateTime end = DateTime.UtcNow.AddSeconds(2.5);
+            while (DateTime.UtcNow < end)
+            {
+                m_Distributor.Distribute(TestSupport.Packet(MISPacket.MBOMBP, 1, 2, 2));
+                System.Threading.Thread.Sleep(200);
+            }
+            Assert.Equal(0, m_Distributor.BroadcastFeedHandler.DeliveryServer.PacketSendCount);
+            Assert.Equal(1, ReceiveUdp().Token);
+        }
     }
 }
