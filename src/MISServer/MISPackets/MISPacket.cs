@@ -52,7 +52,7 @@ namespace RENBEMEX.ODIN.MISServer.Left.MISPackets
                 throw new ArgumentException("Packet shorter than its DataLength " + length);
             byte[] data = new byte[length];
             Buffer.BlockCopy(bytes, HeaderLength, data, 0, length);
-            return new MISPacket(BitConverter.ToInt16(bytes, 0), BitConverter.ToInt32(bytes, 4), BitConverter.ToInt32(bytes, 8), BitConverter.ToInt32(bytes, 12), data);
+            return FromHeader(bytes, data);
         }
 
         /// <summary>
@@ -66,6 +66,11 @@ namespace RENBEMEX.ODIN.MISServer.Left.MISPackets
             byte[] data = ReadExactly(stream, Math.Max((int)BitConverter.ToInt16(header, 2), 0));
             if (data == null)
                 return null;
+            return FromHeader(header, data);
+        }
+
+        private static MISPacket FromHeader(byte[] header, byte[] data)
+        {
             return new MISPacket(BitConverter.ToInt16(header, 0), BitConverter.ToInt32(header, 4), BitConverter.ToInt32(header, 8), BitConverter.ToInt32(header, 12), data);
         }
 
