@@ -48,12 +48,8 @@ namespace RENBEMEX.MIS.Distributor.FeedHandler
 
         public void Distribute(MISPacket packet)
         {
-            if (packet.IsScrip)
-            {
-                ArrayList subscriptions = GetSubscriptionList();
-                if (!subscriptions.Contains(packet.ScripKey) && !subscriptions.Contains("0:0"))
-                    return;
-            }
+            if (packet.IsScrip && !UDPAliveSubscribers().Exists(delegate(SubscriberQueue s) { return s.IsSubscribed(packet.ScripKey); }))
+                return;
             Broadcast(packet);
         }
 
