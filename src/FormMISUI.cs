@@ -793,6 +793,8 @@ namespace RENBEMEX.MIS.UI
             }
             if (misServer != null)
                 misServer.Stop();
+            // Under Mono a tray icon left to the finalizer at exit hangs or crashes in X11.
+            StatusBarNotification.Dispose();
 
             Environment.Exit(0);
         }
