@@ -211,14 +211,58 @@ namespace RENBEMEX.MIS.UI.Tests
             Start(FeedHandlerType.SBS_UDPDistributor);
             m_Store.Add(TestSupport.Packet(MISPacket.MBOMBP, 1, 1, 1));
             m_Distributor.SetRoundRobinState(true, false);
+            int live = 0;
             DateTime end = DateTime.UtcNow.AddSeconds(2.5);
             while (DateTime.UtcNow < end)
             {
                 m_Distributor.Distribute(TestSupport.Packet(MISPacket.MBOMBP, 1, 2, 2));
+                live++;
                 System.Threading.Thread.Sleep(200);
             }
-            Assert.Equal(0, m_Distributor.BroadcastFeedHandler.DeliveryServer.PacketSendCount);
+            for (int i = 0; i < live; i++)
+                Assert.Equal(2, ReceiveUdp().Token);
             Assert.Equal(1, ReceiveUdp().Token);
+        }
+
+        [Fact]
+        public void TCPOnlySBSHasABroadcasterOfItsUDPAliveScripsThatSendsNothing()
+        {
+            Start(FeedHandlerType.SBS_TCPIPDistributor);
+            UDPFeedHandler broadcaster = m_Distributor.BroadcastFeedHandler;
+            using (TcpClient client = Login("SU8"))
+            {
+                TestSupport.Send(client, MISPacket.UDPAlive, 0, 0);
+                TestSupport.Send(client, MISPacket.Subscribe, 1, 101);
+                Assert.True(TestSupport.WaitFor(() => broadcaster.GetSubscriptionList().Count == 1));
+                Distribute(TestSupport.Packet(MISPacket.News, 1, 0, 1, "news"));
+                Assert.Equal(MISPacket.News, TestSupport.Receive(client).TransCode);
+            }
+            Assert.False(m_Udp.Client.Poll(500000, SelectMode.SelectRead));
+        }
+
+        [Fact]
+        public void UDPAliveSubscriberOfATCPOnlySBSGetsItsLiveScripsByTCP()
+        {
+            Start(FeedHandlerType.SBS_TCPIPDistributor);
+            using (TcpClient client = Login("SU8"))
+            {
+                TestSupport.Send(client, MISPacket.UDPAlive, 0, 0);
+                TestSupport.Send(client, MISPacket.Subscribe, 1, 101);
+                Assert.True(TestSupport.WaitFor(() => m_Distributor.InteractiveFeedHandler.GetSubscriberList()[0].SubscriptionList.Count == 1));
+                Distribute(TestSupport.Packet(MISPacket.MBOMBP, 1, 101, 300, "live"));
+                Assert.Equal(300, TestSupport.Receive(client).TimeStamp);
+            }
+        }
+
+        [Fact]
+        public void UDPOnlySBSBroadcastsTheLiveScripPacketsOfItsProfileSegments()
+        {
+            Start(FeedHandlerType.SBS_UDPDistributor);
+            Distribute(TestSupport.Packet(MISPacket.MBOMBP, 2, 201, 1, "other segment"));
+            Distribute(TestSupport.Packet(MISPacket.MBOMBP, 1, 101, 2));
+            Distribute(TestSupport.Packet(MISPacket.DPR, 1, 101, 3));
+            Distribute(TestSupport.Packet(MISPacket.BhavCopy, 1, 102, 4));
+            Assert.Equal(new[] { 2, 3, 4 }, new[] { ReceiveUdp().TimeStamp, ReceiveUdp().TimeStamp, ReceiveUdp().TimeStamp });
         }
     }
 }

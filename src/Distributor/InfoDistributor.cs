@@ -44,7 +44,7 @@ namespace RENBEMEX.MIS.Distributor
             m_Store = store;
             if (config.DistributorType != FeedHandlerType.SBS_UDPDistributor)
                 m_InteractiveFeedHandler = new TCPFeedHandler(config, store);
-            if (config.DistributorType != FeedHandlerType.NonUses && config.DistributorType != FeedHandlerType.SBS_TCPIPDistributor)
+            if (config.DistributorType != FeedHandlerType.NonUses)
                 m_BroadcastFeedHandler = new UDPFeedHandler(config, m_InteractiveFeedHandler);
         }
 

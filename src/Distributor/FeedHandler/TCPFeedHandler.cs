@@ -22,10 +22,12 @@ namespace RENBEMEX.MIS.Distributor.FeedHandler
         private List<SubscriberQueue> m_Subscribers = new List<SubscriberQueue>();
         private Dictionary<string, InfoSubscription> m_InfoSubscriptions = new Dictionary<string, InfoSubscription>();
         private int m_LastSubscriberId;
+        private bool m_SendsUDP;
 
         public TCPFeedHandler(DistributionConfig config, InternalStore store)
         {
             m_Store = store;
+            m_SendsUDP = config.DistributorType != FeedHandlerType.NonUses && config.DistributorType != FeedHandlerType.SBS_TCPIPDistributor;
             m_DeliveryServer = new TCPDeliveryServer(config.TCPLocalIp, config.TCPLocalPort, config.TCPMaxAllowedSubscribers, new ClientAcceptedEventHandler(ClientAccepted));
         }
 
@@ -146,7 +148,7 @@ namespace RENBEMEX.MIS.Distributor.FeedHandler
 
         /// <summary>
         /// A scrip packet goes to the logged-in subscribers that subscribed it, but for UDP-alive
-        /// ones (they get it by UDP); news and indices go to every logged-in subscriber; an MBOMBP
+        /// ones where the distributor type sends UDP (they get it by UDP); news and indices go to every logged-in subscriber; an MBOMBP
         /// packet goes as a touchline to the subscribers of its info subscription.
         /// </summary>
         public void Distribute(MISPacket packet)
@@ -156,7 +158,7 @@ namespace RENBEMEX.MIS.Distributor.FeedHandler
             {
                 if (subscriber.isDisposed || Methods.IsStringEmpty(subscriber.DealerId))
                     continue;
-                if (!packet.IsScrip || (!subscriber.UDPAlive && subscriber.IsSubscribed(packet.ScripKey)))
+                if (!packet.IsScrip || (!(subscriber.UDPAlive && m_SendsUDP) && subscriber.IsSubscribed(packet.ScripKey)))
                     subscriber.Enqueue(bytes);
             }
             if (packet.TransCode != MISPacket.MBOMBP || !Constants.ConstantsObj.Enable_Mini_Touchline)

@@ -9,7 +9,8 @@ namespace RENBEMEX.MIS.Distributor.FeedHandler
 {
     /// <summary>
     /// The UDP broadcaster: queues each packet on every profile whose SegmentId list holds its
-    /// segment; scrip packets only while a UDP-alive subscriber has subscribed the scrip.
+    /// segment; scrip packets only while a UDP-alive subscriber has subscribed the scrip, or
+    /// always where there is no TCP side. SBS_TCPIPDistributor has no profiles: it sends nothing.
     /// </summary>
     public class UDPFeedHandler
     {
@@ -18,7 +19,7 @@ namespace RENBEMEX.MIS.Distributor.FeedHandler
 
         public UDPFeedHandler(DistributionConfig config, TCPFeedHandler tcpFeedHandler)
         {
-            m_DeliveryServer = new UDPDeliveryServer(config.UDPConnectionProfileList);
+            m_DeliveryServer = new UDPDeliveryServer(config.DistributorType == FeedHandlerType.SBS_TCPIPDistributor ? new ArrayList() : config.UDPConnectionProfileList);
             m_TCPFeedHandler = tcpFeedHandler;
         }
 
@@ -48,7 +49,7 @@ namespace RENBEMEX.MIS.Distributor.FeedHandler
 
         public void Distribute(MISPacket packet)
         {
-            if (packet.IsScrip && !UDPAliveSubscribers().Exists(delegate(SubscriberQueue s) { return s.IsSubscribed(packet.ScripKey); }))
+            if (packet.IsScrip && m_TCPFeedHandler != null && !UDPAliveSubscribers().Exists(delegate(SubscriberQueue s) { return s.IsSubscribed(packet.ScripKey); }))
                 return;
             Broadcast(packet);
         }
