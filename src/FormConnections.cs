@@ -632,9 +632,6 @@ namespace RENBEMEX.MIS.UI
                 RENBEMEX.Common.ExceptionMgr.Publish(ex);
             }
 
-            // The total in the title is the number of subscribers from the feed handler, not the
-            // number of rows shown. The UDP-alive count covers only the rows shown.
-            splitCount = sqs.Length;
             int tcpSubscriber = splitCount - udpAliveSubscriber;
             this.Text = "Connections [Subscribers : " + splitCount.ToString() + "] [UDPAlive Subscriber : " + udpAliveSubscriber.ToString() + "] [TCP Subscribers : " + tcpSubscriber.ToString() + "]";
         }

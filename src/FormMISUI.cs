@@ -760,10 +760,10 @@ namespace RENBEMEX.MIS.UI
             }
             // ProductVersionReceived is a one-shot flag. The title is rebuilt with the received
             // version, and then the flag is cleared so it updates only once per notice. The
-            // rebuilt title always uses the Secondary Broadcast Server wording, whatever the mode.
+            // rebuilt title keeps the wording of the mode, as the start picks it.
             if (Constants.ConstantsObj.ProductVersionReceived == true)
             {
-                this.Text = "Secondary Broadcast Server ID: " + m_Config.ID + " ( INTEGRATED - " + (ConstantsObj.Enable_Receive_HPC_Bcast ? "H" : "I") + "/" + (ConstantsObj.Version_Integrated ? "I" : "H") + ") " + "Ver " + RENBEMEX.Common.Constants.ConstantsObj.ProductVersion;
+                this.Text = (AppConfig.ApplicationStartupMode == StartUpMode.SBS ? "Secondary Broadcast Server ID: " + m_Config.ID : "Market Information Server : ") + " ( INTEGRATED - " + (ConstantsObj.Enable_Receive_HPC_Bcast ? "H" : "I") + "/" + (ConstantsObj.Version_Integrated ? "I" : "H") + ") " + "Ver " + RENBEMEX.Common.Constants.ConstantsObj.ProductVersion;
 
                 Constants.ConstantsObj.ProductVersionReceived = false;
             }

@@ -108,6 +108,7 @@ namespace RENBEMEX.MIS.UI.Tests
                         Find<TextBox>(form, "txtDealer").Text = "AB";
                         Find<Button>(form, "btnSearch").PerformClick();
                         Assert.Equal("AB1", Assert.Single(list.Items.Cast<ListViewItem>()).SubItems[1].Text);
+                        Assert.Equal("Connections [Subscribers : 1] [UDPAlive Subscriber : 0] [TCP Subscribers : 1]", form.Text);
                     }
                 }
             }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Messaging;
 using System.Net;
 using System.Net.Sockets;
@@ -116,7 +117,7 @@ namespace RENBEMEX.MIS.UI.Tests
 
             Store mbombp = store.GetStore("MBOMBPStore");
             Assert.Equal(2, mbombp.Count);
-            Assert.Equal(2, mbombp.Get("1:101").TimeStamp);
+            Assert.Equal(new[] { 2, 3 }, mbombp.GetAllData().Select(item => item.TimeStamp));
             Assert.Equal(2, store.GetStore("NewsStore").Count);
             Assert.Equal(6, store.PacketsRecd);
             Assert.Equal(1, store.Packets.UnKnown);

@@ -111,15 +111,6 @@ namespace RENBEMEX.ODIN.MISServer.Left.Storage
             lock (m_Items) return m_Items.ToArray();
         }
 
-        public StoreItem Get(string key)
-        {
-            lock (m_Items)
-            {
-                int index;
-                return m_Index.TryGetValue(key, out index) ? m_Items[index] : null;
-            }
-        }
-
         public virtual void Put(StoreItem item)
         {
             lock (m_Items)
