@@ -195,6 +195,8 @@ namespace RENBEMEX.MIS.UI.Tests
                 m_Distributor.SetRoundRobinState(true, true);
                 Assert.Equal(new[] { 1, 2, 3, 1 }, new[] { ReceiveUdp().Token, ReceiveUdp().Token, ReceiveUdp().Token, ReceiveUdp().Token });
                 m_Distributor.SetRoundRobinState(false, true);
+                // The sender counts a datagram after it is sent, so the count may lag the receipt.
+                Assert.True(TestSupport.WaitFor(() => m_Distributor.BroadcastFeedHandler.DeliveryServer.PacketSendCount >= 4));
                 long sent = m_Distributor.BroadcastFeedHandler.DeliveryServer.PacketSendCount;
                 System.Threading.Thread.Sleep(1500);
                 Assert.Equal(sent, m_Distributor.BroadcastFeedHandler.DeliveryServer.PacketSendCount);
