@@ -148,8 +148,9 @@ namespace RENBEMEX.MIS.Distributor.FeedHandler
 
         /// <summary>
         /// A scrip packet goes to the logged-in subscribers that subscribed it, but for UDP-alive
-        /// ones where the distributor type sends UDP (they get it by UDP); news and indices go to every logged-in subscriber; an MBOMBP
-        /// packet goes as a touchline to the subscribers of its info subscription.
+        /// ones where the distributor type sends UDP (they get it by UDP); news and indices go to
+        /// every logged-in subscriber; an MBOMBP packet goes as a touchline to the subscribers of
+        /// its info subscription.
         /// </summary>
         public void Distribute(MISPacket packet)
         {
