@@ -71,9 +71,7 @@ namespace RENBEMEX.MIS.UI
 			}
 			set
 			{
-				// The setter ignores its value and clears the reference; after any assignment,
-				// reloading from Config would hit a null reference.
-				m_Config = null;
+				m_Config = value;
 			}
 		}
 		#endregion

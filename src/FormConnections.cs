@@ -444,7 +444,9 @@ namespace RENBEMEX.MIS.UI
                 {
                     for (int k = 0; k < listViewSubscriber.Columns.Count; k++)
                     {
-                        item = listViewSubscriber.Items[j].SubItems[k].Text.ToString();
+                        // A row without client statistics has no cells for the last three
+                        // columns; those are copied blank.
+                        item = k < listViewSubscriber.Items[j].SubItems.Count ? listViewSubscriber.Items[j].SubItems[k].Text.ToString() : "";
                         // The delimiter array holds a single default char, '\0'. Only the text
                         // before the first '\0' in a cell is copied, which keeps embedded
                         // terminators out of the clipboard text.
@@ -568,10 +570,12 @@ namespace RENBEMEX.MIS.UI
 
             sqs = m_tcpFeedHandler.GetSubscriberList();
 
-            // With no subscribers at all, the method returns before the title is updated. The
-            // table is left with headers only.
+            // With no subscribers at all, the table is left with headers only.
             if (sqs.Length == 0)
+            {
+                this.Text = "Connections [Subscribers : 0] [UDPAlive Subscriber : 0] [TCP Subscribers : 0]";
                 return;
+            }
 
             try
             {
@@ -582,16 +586,18 @@ namespace RENBEMEX.MIS.UI
                 {
                     RENBEMEX.MIS.Distributor.SubscriberQueue sq = sqs[i];
                     // Matching is by prefix: "AB" selects dealer ids such as "AB1" and "ABX".
-                    if (!String.IsNullOrEmpty(sq.DealerId) && sq.DealerId.StartsWith(filter))
+                    if (sq != null && !String.IsNullOrEmpty(sq.DealerId) && sq.DealerId.StartsWith(filter))
                     {
                         list.Add(sq);
                     }
                 }
 
-                // When nothing matches, the method returns with an empty table, and the title
-                // keeps the counts from the previous refresh.
+                // When nothing matches, the method returns with an empty table.
                 if (list.Count == 0)
+                {
+                    this.Text = "Connections [Subscribers : 0] [UDPAlive Subscriber : 0] [TCP Subscribers : 0]";
                     return;
+                }
 
                 foreach (RENBEMEX.MIS.Distributor.SubscriberQueue sq in list)
                 {

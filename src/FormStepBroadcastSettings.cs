@@ -344,9 +344,9 @@ namespace RENBEMEX.MIS.UI
 				{
 					ushort nStepCount = 0;
 
-					// A ushort parse rejects negatives, signs, fractions and values over 65535.
-					// Values from 32768 to 65535 still pass and wrap when cast to short.
-					if( ushort.TryParse( Convert.ToString( dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexStepCount].Value ), out nStepCount ) )
+					// A ushort parse rejects negatives, signs and fractions; values over 32767 do
+					// not fit the short setting and are refused too.
+					if( ushort.TryParse( Convert.ToString( dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexStepCount].Value ), out nStepCount ) && nStepCount <= short.MaxValue )
 
 					{
 						// The stored value selects the mode. Positive means stepped broadcast.

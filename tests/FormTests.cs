@@ -67,6 +67,19 @@ namespace RENBEMEX.MIS.UI.Tests
         }
 
         [Fact]
+        public void ConfigurationShowsTheConfigAssignedToIt()
+        {
+            AppConfig config = new AppConfig();
+            config.DistributionConfig.TCPMaxAllowedSubscribers = 25;
+            using (FormConfiguration form = new FormConfiguration(new AppConfig()))
+            {
+                form.Config = config;
+                form.Show();
+                Assert.Equal("25", Find<TextBox>(form, "textBoxMaximumAllowedSubscribers").Text);
+            }
+        }
+
+        [Fact]
         public void SubscriptionAndQueueCountDialogsShowTheirValues()
         {
             using (FormSubscription form = new FormSubscription(0, new ArrayList { "1:101", "2:201" }))
@@ -146,6 +159,11 @@ namespace RENBEMEX.MIS.UI.Tests
                     Assert.Equal(new ArrayList { "MIS" }, refused);
                     Assert.Equal(5, InfoDistributor.StepBroadcastIndexSettings[1]);
                     Assert.Equal("5", nse.Cells[1].Value);
+
+                    Assert.Single(TestSupport.CloseMessageBoxes(() => nse.Cells[1].Value = "40000"));
+                    Assert.Equal("5", nse.Cells[1].Value);
+                    Find<Button>(form, "btnApply").PerformClick();
+                    Assert.Equal(5, InfoDistributor.StepBroadcastIndexSettings[1]);
                 }
             }
             finally
