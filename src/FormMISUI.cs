@@ -524,7 +524,7 @@ namespace RENBEMEX.MIS.UI
 
                 // If TCPIPToNotifyOMS is empty, setup stops here. The timer, the server, the
                 // helper programs and the Connections, Statistics and Store report forms are never
-                // created, and those menu items depend on them.
+                // created, and those menu items then do nothing.
                 if (Methods.IsStringEmpty(m_Config.DistributionConfig.TCPIPToNotifyOMS))
                 {
                     Notifier.Notify("Pls specify TCPIPToNotifyOMS in Config.xml, and restart the Application");
@@ -687,7 +687,7 @@ namespace RENBEMEX.MIS.UI
 
         private void menuItemConnections_Click(object sender, EventArgs e)
         {
-            formConnections.Show();
+            formConnections?.Show();
         }
 
         private void menuItemLog_Click(object sender, EventArgs e)
@@ -707,14 +707,14 @@ namespace RENBEMEX.MIS.UI
 
         private void menuItemShowStatistics_Click(object sender, EventArgs e)
         {
-            formStatistics.Show();
-            formStatistics.Activate();
+            formStatistics?.Show();
+            formStatistics?.Activate();
         }
 
         private void menuItemShowStoreContents_Click(object sender, EventArgs e)
         {
-            this.formStoreContents.Show();
-            this.formStoreContents.Activate();
+            this.formStoreContents?.Show();
+            this.formStoreContents?.Activate();
         }
         #endregion
 
@@ -733,6 +733,11 @@ namespace RENBEMEX.MIS.UI
                 menuItem2.Checked = true;
             else
                 menuItem2.Checked = false;
+
+            if (Constants.ConstantsObj.EnableReceivingDetails)
+                menuItem5.Checked = true;
+            else
+                menuItem5.Checked = false;
             //Display Log
             Notifier.Notify(string.Format("*** {0} {1} ***", menuItemUtilPassworProtect.Text.Trim(new char[] { '&' }), GetPasswordProtectionStatus(menuItemUtilPassworProtect.Checked).PadRight(7)));
         }
@@ -965,8 +970,7 @@ namespace RENBEMEX.MIS.UI
         }
 
         /// <summary>
-        /// menuItem5 starts unchecked whatever EnableReceivingDetails holds, so the first click
-        /// always sets the flag to true.
+        /// Flips the receiving-details logging flag and keeps the checkmark in step with it.
         /// </summary>
         private void menuItem5_Click(object sender, EventArgs e)
         {

@@ -109,6 +109,7 @@ namespace RENBEMEX.MIS.UI
 			private void FormNotifierLogs_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			e.Cancel = true;
+			this.Hide();
 		}
 	}
 }

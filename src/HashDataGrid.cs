@@ -120,10 +120,10 @@ namespace RENBEMEX.MIS.UI
 
 		public void Add(string name, string value)
 		{
-			// Rows.Add returns the new row, which becomes the lookup entry for the name. A
-			// repeated name makes Hashtable.Add throw, but only after the row has already been
-			// added to the table.
-			m_HashTable.Add(name, m_DataTable.Rows.Add(new object[]{name, value}));
+			// The name is claimed first, so a repeated name makes Hashtable.Add throw before any
+			// row is added; Rows.Add returns the new row, which becomes the lookup entry.
+			m_HashTable.Add(name, null);
+			m_HashTable[name] = m_DataTable.Rows.Add(new object[]{name, value});
 		}
 
 		public void Set(string name, string value)
@@ -132,12 +132,12 @@ namespace RENBEMEX.MIS.UI
 		}
 
 		/// <summary>
-		/// The cast to int succeeds only when SetDataTypes has made the value column int; with the
-		/// default string column it throws.
+		/// The value is converted, so it reads from the default string column as well as from an
+		/// int one set by SetDataTypes.
 		/// </summary>
 		public int Get(string name)
 		{
-			return (int)((DataRow)m_HashTable[name])[1];
+			return Convert.ToInt32(((DataRow)m_HashTable[name])[1]);
 		}
     }
 }
