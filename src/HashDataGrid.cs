@@ -120,10 +120,12 @@ namespace RENBEMEX.MIS.UI
 
 		public void Add(string name, string value)
 		{
-			// The name is claimed first, so a repeated name makes Hashtable.Add throw before any
-			// row is added; Rows.Add returns the new row, which becomes the lookup entry.
-			m_HashTable.Add(name, null);
-			m_HashTable[name] = m_DataTable.Rows.Add(new object[]{name, value});
+			// The row is filled before the name is claimed and added to the table after, so a
+			// value the column refuses claims nothing, and a repeated name adds no row.
+			DataRow row = m_DataTable.NewRow();
+			row.ItemArray = new object[]{name, value};
+			m_HashTable.Add(name, row);
+			m_DataTable.Rows.Add(row);
 		}
 
 		public void Set(string name, string value)
