@@ -919,10 +919,10 @@ namespace RENBEMEX.MIS.UI
 
         private void mnuItmStepBCastSettings_Click(object sender, EventArgs e)
         {
-            FormStepBroadcastSettings frmStepBroadcaseSettings = new FormStepBroadcastSettings();
-            frmStepBroadcaseSettings.MdiParent = this;
-            frmStepBroadcaseSettings.WindowState = FormWindowState.Normal;
-            frmStepBroadcaseSettings.Show();
+            FormStepBroadcastSettings frmStepBroadcastSettings = new FormStepBroadcastSettings();
+            frmStepBroadcastSettings.MdiParent = this;
+            frmStepBroadcastSettings.WindowState = FormWindowState.Normal;
+            frmStepBroadcastSettings.Show();
         }
 
         /// <summary>

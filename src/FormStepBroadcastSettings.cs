@@ -24,12 +24,11 @@ namespace RENBEMEX.MIS.UI
 		#region CONSTANTS
 
         /// <summary>
-        /// Column indexes in the grid, despite the Row prefix: 0 is the segment name and 1 is the
-        /// step count.
+        /// Column indexes in the grid: 0 is the segment name and 1 is the step count.
         /// </summary>
-        private const int RowIndexMarketSegmentId = 0;
+        private const int ColumnIndexMarketSegmentId = 0;
 
-		private const int RowIndexStepCount       = 1;
+		private const int ColumnIndexStepCount       = 1;
 
 		#endregion
 
@@ -81,8 +80,8 @@ namespace RENBEMEX.MIS.UI
 						// the enum default, so a row whose names do not pair up writes to that key
 						// instead. Convert.ToInt16 throws when the value is not numeric or is
 						// outside the Int16 range.
-						InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvr.Cells[RowIndexMarketSegmentId].Value.ToString() )]  
-							= Convert.ToInt16( dgvr.Cells[RowIndexStepCount].Value );
+						InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvr.Cells[ColumnIndexMarketSegmentId].Value.ToString() )]  
+							= Convert.ToInt16( dgvr.Cells[ColumnIndexStepCount].Value );
 					}
 				}
 			}
@@ -338,7 +337,7 @@ namespace RENBEMEX.MIS.UI
 		{
 			// Runs only for edits in the step count column and skips header cells, which have
 			// RowIndex -1.
-			if( e.RowIndex > -1 && e.ColumnIndex == RowIndexStepCount )
+			if( e.RowIndex > -1 && e.ColumnIndex == ColumnIndexStepCount )
 			{
 				lock( InfoDistributor._MutexStepBroadcast )
 				{
@@ -346,12 +345,12 @@ namespace RENBEMEX.MIS.UI
 
 					// A ushort parse rejects negatives, signs and fractions; values over 32767 do
 					// not fit the short setting and are refused too.
-					if( ushort.TryParse( Convert.ToString( dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexStepCount].Value ), out nStepCount ) && nStepCount <= short.MaxValue )
+					if( ushort.TryParse( Convert.ToString( dgvwStepBroadcast.Rows[e.RowIndex].Cells[ColumnIndexStepCount].Value ), out nStepCount ) && nStepCount <= short.MaxValue )
 
 					{
 						// The stored value selects the mode. Positive means stepped broadcast.
 						// Zero means sequential, and the cell cannot leave that state here.
-						if( InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexMarketSegmentId].Value.ToString() )]>0)
+						if( InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[ColumnIndexMarketSegmentId].Value.ToString() )]>0)
 						{
 							// In stepped mode 0 becomes 1 so the segment never silently drops into
 							// sequential mode. Writing the cell raises this handler again with
@@ -361,27 +360,27 @@ namespace RENBEMEX.MIS.UI
 							{
 								short nDefaultStepFactor = 1;																							        
 								    
-								    InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexMarketSegmentId].Value.ToString() ) ] = nDefaultStepFactor;
+								    InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[ColumnIndexMarketSegmentId].Value.ToString() ) ] = nDefaultStepFactor;
 
-								    dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexStepCount].Value = nDefaultStepFactor.ToString();
+								    dgvwStepBroadcast.Rows[e.RowIndex].Cells[ColumnIndexStepCount].Value = nDefaultStepFactor.ToString();
 							}
 							else
 							{
-								InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexMarketSegmentId].Value.ToString() ) ] = (short)nStepCount;
+								InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[ColumnIndexMarketSegmentId].Value.ToString() ) ] = (short)nStepCount;
 							}
 						}
-						else if( InfoDistributor.StepBroadcastIndexSettings[ (int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexMarketSegmentId].Value.ToString() ) ] == 0)
+						else if( InfoDistributor.StepBroadcastIndexSettings[ (int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[ColumnIndexMarketSegmentId].Value.ToString() ) ] == 0)
 						{
 							 
 							// In sequential mode any parsed entry is reset to 0 in both the
 							// dictionary and the cell.
-							short nSequentialStepFactor = (short)0;
+							short nSequentialStepFactor = 0;
 
-							InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexMarketSegmentId].Value.ToString() ) ] = nSequentialStepFactor;
+							InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[ColumnIndexMarketSegmentId].Value.ToString() ) ] = nSequentialStepFactor;
 
 							// Written only when it differs: Mono raises CellValueChanged on every write.
-							if( !nSequentialStepFactor.ToString().Equals( dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexStepCount].Value ) )
-								dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexStepCount].Value = nSequentialStepFactor.ToString();
+							if( !nSequentialStepFactor.ToString().Equals( dgvwStepBroadcast.Rows[e.RowIndex].Cells[ColumnIndexStepCount].Value ) )
+								dgvwStepBroadcast.Rows[e.RowIndex].Cells[ColumnIndexStepCount].Value = nSequentialStepFactor.ToString();
 						                                                               
 						}
 						    
@@ -391,7 +390,7 @@ namespace RENBEMEX.MIS.UI
 
 						// The previous stored value is restored into the cell before the message.
 						// This re-raises the handler, which then finds a valid number.
-						dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexStepCount].Value = InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[RowIndexMarketSegmentId].Value.ToString())].ToString();
+						dgvwStepBroadcast.Rows[e.RowIndex].Cells[ColumnIndexStepCount].Value = InfoDistributor.StepBroadcastIndexSettings[(int)StringToMarketSegmentId( dgvwStepBroadcast.Rows[e.RowIndex].Cells[ColumnIndexMarketSegmentId].Value.ToString())].ToString();
                         
 						// Uses MdiParent.Text as the caption, so the form must be shown as an MDI
 						// child, otherwise this throws.
