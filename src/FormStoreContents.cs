@@ -46,7 +46,7 @@ namespace RENBEMEX.MIS.UI
             Store[] foreStores = internalStore.GetStores();
             foreach (Store store in foreStores)
             {
-                String sItem = store.Name.ToString();
+                String sItem = store.Name;
                 ListViewItem lvItemStore = stores.Items.Add(new ListViewItem(sItem));
                 lvItemStore.Tag = store;
             }
@@ -65,7 +65,7 @@ namespace RENBEMEX.MIS.UI
                 {
                     if (item != null)
                     {
-                        ListViewItem lvItemStore = listContents.Items.Add(new ListViewItem(item.Key.ToString()));
+                        ListViewItem lvItemStore = listContents.Items.Add(new ListViewItem(item.Key));
                         lvItemStore.Tag = item;
                     }
                 }
@@ -105,7 +105,7 @@ namespace RENBEMEX.MIS.UI
                 foreach (StoreItem storeItem in storeItems)
                 {
                     newsStoreItem = (NewsStoreItem)storeItem;
-                    m_DataStoreItemContents.Rows.Add(new object[] { ((StoreItem)newsStoreItem).TimeStamp,  
+                    m_DataStoreItemContents.Rows.Add(new object[] { newsStoreItem.TimeStamp,  
                                                                     newsStoreItem.MarketSegmentID });
                 }
             }
@@ -118,7 +118,7 @@ namespace RENBEMEX.MIS.UI
                 foreach (StoreItem storeItem in storeItems)
                 {
                     bcastIndicesStoreItem = (BCastIndicesStoreItem)storeItem;
-                    m_DataStoreItemContents.Rows.Add(new object[] { ((StoreItem)bcastIndicesStoreItem).TimeStamp,  
+                    m_DataStoreItemContents.Rows.Add(new object[] { bcastIndicesStoreItem.TimeStamp,  
                                                                     bcastIndicesStoreItem.MarketSegmentID });
                 }
             }
@@ -231,7 +231,7 @@ namespace RENBEMEX.MIS.UI
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "FormStoreContents";
             this.Text = "Store Contents";
-            this.Closing += new System.ComponentModel.CancelEventHandler(this.FormStatistics_Closing);
+            this.Closing += new System.ComponentModel.CancelEventHandler(this.FormStoreContents_Closing);
             this.Load += new System.EventHandler(this.FormStoreContents_Load);
             ((System.ComponentModel.ISupportInitialize)(this.dataGridStoreItems)).EndInit();
             this.ResumeLayout(false);
@@ -280,7 +280,7 @@ namespace RENBEMEX.MIS.UI
                     Store store = (Store)storeItem.Tag;
                     // Renames the row to "Name[Count]", for example "NewsStore[42]", showing the
                     // count at the moment it was clicked.
-                    String sItem = store.Name.ToString() + "["+ store.Count.ToString()+ "]" ;
+                    String sItem = store.Name + "["+ store.Count.ToString()+ "]" ;
                     storeItem.Text = sItem;
                     ListStoreContents(store);
                 }
@@ -290,7 +290,7 @@ namespace RENBEMEX.MIS.UI
 		/// Cancelling the close and hiding keeps this instance alive for reuse; it is really
 		/// disposed only when closing cannot be cancelled.
 		/// </summary>
-		private void FormStatistics_Closing(object sender, System.ComponentModel.CancelEventArgs e)
+		private void FormStoreContents_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
             e.Cancel = true;
             this.Hide();
