@@ -152,7 +152,7 @@ namespace RENBEMEX.MIS.UI
 
             int columnCount = 12;
             listViewSubscriber.Clear();
-            int splitCount = 0;
+            int subscriberCount = 0;
             int udpAliveSubscriber = 0;
 
             ColumnHeader column = new ColumnHeader();
@@ -227,7 +227,7 @@ namespace RENBEMEX.MIS.UI
             column.Width = listViewSubscriber.Width / columnCount;
             listViewSubscriber.Columns.Add(column);
 
-            splitCount = 0;
+            subscriberCount = 0;
             udpAliveSubscriber = 0;
 
             try
@@ -265,7 +265,7 @@ namespace RENBEMEX.MIS.UI
                         }
                         listViewSubscriber.Items.Add(item);
 
-                        splitCount++;
+                        subscriberCount++;
                     }
                 }
             }
@@ -276,8 +276,8 @@ namespace RENBEMEX.MIS.UI
 
             // Subscribers that are not UDP-alive are counted as TCP. For example, 10 listed with 3
             // UDP-alive gives a title of 10 / 3 / 7.
-            int tcpSubscriber = splitCount - udpAliveSubscriber;
-            this.Text = "Connections [Subscribers : " + splitCount.ToString() + "] [UDPAlive Subscriber : " + udpAliveSubscriber.ToString() + "] [TCP Subscribers : " + tcpSubscriber.ToString() + "]";
+            int tcpSubscriber = subscriberCount - udpAliveSubscriber;
+            this.Text = "Connections [Subscribers : " + subscriberCount.ToString() + "] [UDPAlive Subscriber : " + udpAliveSubscriber.ToString() + "] [TCP Subscribers : " + tcpSubscriber.ToString() + "]";
         }
 
         /// <summary>
@@ -429,7 +429,7 @@ namespace RENBEMEX.MIS.UI
             {
                 StringBuilder sb = new StringBuilder();
                 string item;
-                string[] strByte;
+                string[] cellParts;
                 char[] delimiter = new char[1];
                 for (int i = 0; i < listViewSubscriber.Columns.Count; i++)
                 {
@@ -446,12 +446,12 @@ namespace RENBEMEX.MIS.UI
                     {
                         // A row without client statistics has no cells for the last three
                         // columns; those are copied blank.
-                        item = k < listViewSubscriber.Items[j].SubItems.Count ? listViewSubscriber.Items[j].SubItems[k].Text.ToString() : "";
+                        item = k < listViewSubscriber.Items[j].SubItems.Count ? listViewSubscriber.Items[j].SubItems[k].Text : "";
                         // The delimiter array holds a single default char, '\0'. Only the text
                         // before the first '\0' in a cell is copied, which keeps embedded
                         // terminators out of the clipboard text.
-                        strByte = item.Split(delimiter, StringSplitOptions.None);
-                        sb.Append(strByte[0]);
+                        cellParts = item.Split(delimiter, StringSplitOptions.None);
+                        sb.Append(cellParts[0]);
                         sb.Append("\t");
                     }
 
@@ -492,7 +492,7 @@ namespace RENBEMEX.MIS.UI
 
             int columnCount = 12;
             listViewSubscriber.Clear();
-            int splitCount = 0;
+            int subscriberCount = 0;
             int udpAliveSubscriber = 0;
 
             ColumnHeader column = new ColumnHeader();
@@ -565,7 +565,7 @@ namespace RENBEMEX.MIS.UI
             column.Width = listViewSubscriber.Width / columnCount;
             listViewSubscriber.Columns.Add(column);
 
-            splitCount = 0;
+            subscriberCount = 0;
             udpAliveSubscriber = 0;
 
             sqs = m_tcpFeedHandler.GetSubscriberList();
@@ -629,7 +629,7 @@ namespace RENBEMEX.MIS.UI
                         }
                         listViewSubscriber.Items.Add(item);
 
-                        splitCount++;
+                        subscriberCount++;
                     }
                 }
             }
@@ -638,8 +638,8 @@ namespace RENBEMEX.MIS.UI
                 RENBEMEX.Common.ExceptionMgr.Publish(ex);
             }
 
-            int tcpSubscriber = splitCount - udpAliveSubscriber;
-            this.Text = "Connections [Subscribers : " + splitCount.ToString() + "] [UDPAlive Subscriber : " + udpAliveSubscriber.ToString() + "] [TCP Subscribers : " + tcpSubscriber.ToString() + "]";
+            int tcpSubscriber = subscriberCount - udpAliveSubscriber;
+            this.Text = "Connections [Subscribers : " + subscriberCount.ToString() + "] [UDPAlive Subscriber : " + udpAliveSubscriber.ToString() + "] [TCP Subscribers : " + tcpSubscriber.ToString() + "]";
         }
     }
 }
