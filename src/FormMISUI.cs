@@ -27,16 +27,16 @@ namespace RENBEMEX.MIS.UI
         private MISServer misServer;
         private IContainer components;
         private ContextMenu StatusBarContextMenu;
-        private MenuItem menuItem1;
-        private MenuItem menuItem3;
-        private MenuItem menuItem4;
-        private MenuItem menuItem5;
-        private MenuItem menuItem6;
-        private MenuItem menuItem8;
+        private MenuItem menuItemSystem;
+        private MenuItem menuItemExit;
+        private MenuItem menuItemReports;
+        private MenuItem menuItemReceiverDetails;
+        private MenuItem menuItemWindow;
+        private MenuItem menuItemTrayExit;
         private MenuItem menuItemConfiguration;
         private MenuItem menuItemConnections;
         private MenuItem menuItemLog;
-        private MenuItem menuItemSeperator;
+        private MenuItem menuItemTraySeparator;
         private MenuItem menuItemShowHide;
         private MenuItem menuItemShowStatistics;
         private MenuItem menuItemStoreContents;
@@ -53,15 +53,15 @@ namespace RENBEMEX.MIS.UI
         private Thread startMISThread;
         private System.Windows.Forms.Timer timerStatistic;
         private Mutex SingleInstance;
-        private MenuItem menuItem9;
-        private MenuItem menuItem7;
+        private MenuItem menuItemSystemSeparator;
+        private MenuItem menuItemReportsSeparator;
         private MenuItem mnuItmStepBCastSettings;
         private MenuItem mnuItmResponseOnRequest;
         private MenuItem mnuItmResponseMBOMBP;
         private MenuItem mnuItmResponseTouchline;
         private MenuItem mnuItmNoResponse;
         private MenuItem MenuItemEnableLogs;
-        private MenuItem menuItem2;
+        private MenuItem menuItemConnectionDetails;
 
         [DllImport("ObfuscateUtilityDll.dll", EntryPoint = "?fnResolveAssembly@@YG_NPADPAEAAH2@Z", CharSet = CharSet.Ansi)]
         public static extern bool fnResolveAssembly(string cBinFileName, ref byte arrData, ref int narrDataLen, ref int nErrNumber);
@@ -163,14 +163,14 @@ namespace RENBEMEX.MIS.UI
             this.statusBarPacketSend = new System.Windows.Forms.StatusBarPanel();
             this.statusBarPanelConnection = new System.Windows.Forms.StatusBarPanel();
             this.mainMenuMISUI = new System.Windows.Forms.MainMenu(this.components);
-            this.menuItem1 = new System.Windows.Forms.MenuItem();
+            this.menuItemSystem = new System.Windows.Forms.MenuItem();
             this.menuItemConfiguration = new System.Windows.Forms.MenuItem();
             this.menuItemLog = new System.Windows.Forms.MenuItem();
-            this.menuItem9 = new System.Windows.Forms.MenuItem();
-            this.menuItem3 = new System.Windows.Forms.MenuItem();
-            this.menuItem4 = new System.Windows.Forms.MenuItem();
+            this.menuItemSystemSeparator = new System.Windows.Forms.MenuItem();
+            this.menuItemExit = new System.Windows.Forms.MenuItem();
+            this.menuItemReports = new System.Windows.Forms.MenuItem();
             this.menuItemConnections = new System.Windows.Forms.MenuItem();
-            this.menuItem7 = new System.Windows.Forms.MenuItem();
+            this.menuItemReportsSeparator = new System.Windows.Forms.MenuItem();
             this.menuItemShowStatistics = new System.Windows.Forms.MenuItem();
             this.menuItemStoreContents = new System.Windows.Forms.MenuItem();
             this.menuItemUtil = new System.Windows.Forms.MenuItem();
@@ -182,14 +182,14 @@ namespace RENBEMEX.MIS.UI
             this.mnuItmResponseTouchline = new System.Windows.Forms.MenuItem();
             this.mnuItmNoResponse = new System.Windows.Forms.MenuItem();
             this.MenuItemEnableLogs = new System.Windows.Forms.MenuItem();
-            this.menuItem2 = new System.Windows.Forms.MenuItem();
-            this.menuItem5 = new System.Windows.Forms.MenuItem();
-            this.menuItem6 = new System.Windows.Forms.MenuItem();
+            this.menuItemConnectionDetails = new System.Windows.Forms.MenuItem();
+            this.menuItemReceiverDetails = new System.Windows.Forms.MenuItem();
+            this.menuItemWindow = new System.Windows.Forms.MenuItem();
             this.timerStatistic = new System.Windows.Forms.Timer(this.components);
             this.StatusBarContextMenu = new System.Windows.Forms.ContextMenu();
             this.menuItemShowHide = new System.Windows.Forms.MenuItem();
-            this.menuItemSeperator = new System.Windows.Forms.MenuItem();
-            this.menuItem8 = new System.Windows.Forms.MenuItem();
+            this.menuItemTraySeparator = new System.Windows.Forms.MenuItem();
+            this.menuItemTrayExit = new System.Windows.Forms.MenuItem();
             this.StatusBarNotification = new System.Windows.Forms.NotifyIcon(this.components);
             ((System.ComponentModel.ISupportInitialize)(this.statusBarMessage)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.statusBarPacketRecv)).BeginInit();
@@ -232,20 +232,20 @@ namespace RENBEMEX.MIS.UI
             // mainMenuMISUI
             // 
             this.mainMenuMISUI.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-            this.menuItem1,
-            this.menuItem4,
+            this.menuItemSystem,
+            this.menuItemReports,
             this.menuItemUtil,
-            this.menuItem6});
+            this.menuItemWindow});
             // 
-            // menuItem1
+            // menuItemSystem
             // 
-            this.menuItem1.Index = 0;
-            this.menuItem1.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.menuItemSystem.Index = 0;
+            this.menuItemSystem.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.menuItemConfiguration,
             this.menuItemLog,
-            this.menuItem9,
-            this.menuItem3});
-            this.menuItem1.Text = "&System";
+            this.menuItemSystemSeparator,
+            this.menuItemExit});
+            this.menuItemSystem.Text = "&System";
             // 
             // menuItemConfiguration
             // 
@@ -259,26 +259,26 @@ namespace RENBEMEX.MIS.UI
             this.menuItemLog.Text = "&Log";
             this.menuItemLog.Click += new System.EventHandler(this.menuItemLog_Click);
             // 
-            // menuItem9
+            // menuItemSystemSeparator
             // 
-            this.menuItem9.Index = 2;
-            this.menuItem9.Text = "-";
+            this.menuItemSystemSeparator.Index = 2;
+            this.menuItemSystemSeparator.Text = "-";
             // 
-            // menuItem3
+            // menuItemExit
             // 
-            this.menuItem3.Index = 3;
-            this.menuItem3.Text = "E&xit";
-            this.menuItem3.Click += new System.EventHandler(this.menuItem3_Click);
+            this.menuItemExit.Index = 3;
+            this.menuItemExit.Text = "E&xit";
+            this.menuItemExit.Click += new System.EventHandler(this.menuItemExit_Click);
             // 
-            // menuItem4
+            // menuItemReports
             // 
-            this.menuItem4.Index = 1;
-            this.menuItem4.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
+            this.menuItemReports.Index = 1;
+            this.menuItemReports.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.menuItemConnections,
-            this.menuItem7,
+            this.menuItemReportsSeparator,
             this.menuItemShowStatistics,
             this.menuItemStoreContents});
-            this.menuItem4.Text = "&Reports";
+            this.menuItemReports.Text = "&Reports";
             // 
             // menuItemConnections
             // 
@@ -286,10 +286,10 @@ namespace RENBEMEX.MIS.UI
             this.menuItemConnections.Text = "Connectio&ns";
             this.menuItemConnections.Click += new System.EventHandler(this.menuItemConnections_Click);
             // 
-            // menuItem7
+            // menuItemReportsSeparator
             // 
-            this.menuItem7.Index = 1;
-            this.menuItem7.Text = "-";
+            this.menuItemReportsSeparator.Index = 1;
+            this.menuItemReportsSeparator.Text = "-";
             // 
             // menuItemShowStatistics
             // 
@@ -364,28 +364,28 @@ namespace RENBEMEX.MIS.UI
             // 
             this.MenuItemEnableLogs.Index = 4;
             this.MenuItemEnableLogs.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
-            this.menuItem2,
-            this.menuItem5});
+            this.menuItemConnectionDetails,
+            this.menuItemReceiverDetails});
             this.MenuItemEnableLogs.Text = "Enable Logs";
             this.MenuItemEnableLogs.Click += new System.EventHandler(this.MenuItemEnableLogs_Click);
             // 
-            // menuItem2
+            // menuItemConnectionDetails
             // 
-            this.menuItem2.Index = 0;
-            this.menuItem2.Text = "Connection Details";
-            this.menuItem2.Click += new System.EventHandler(this.menuItem2_Click);
+            this.menuItemConnectionDetails.Index = 0;
+            this.menuItemConnectionDetails.Text = "Connection Details";
+            this.menuItemConnectionDetails.Click += new System.EventHandler(this.menuItemConnectionDetails_Click);
             // 
-            // menuItem5
+            // menuItemReceiverDetails
             // 
-            this.menuItem5.Index = 1;
-            this.menuItem5.Text = "Receiver Details";
-            this.menuItem5.Click += new System.EventHandler(this.menuItem5_Click);
+            this.menuItemReceiverDetails.Index = 1;
+            this.menuItemReceiverDetails.Text = "Receiver Details";
+            this.menuItemReceiverDetails.Click += new System.EventHandler(this.menuItemReceiverDetails_Click);
             // 
-            // menuItem6
+            // menuItemWindow
             // 
-            this.menuItem6.Index = 3;
-            this.menuItem6.MdiList = true;
-            this.menuItem6.Text = "&Window";
+            this.menuItemWindow.Index = 3;
+            this.menuItemWindow.MdiList = true;
+            this.menuItemWindow.Text = "&Window";
             // 
             // timerStatistic
             // 
@@ -396,8 +396,8 @@ namespace RENBEMEX.MIS.UI
             // 
             this.StatusBarContextMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
             this.menuItemShowHide,
-            this.menuItemSeperator,
-            this.menuItem8});
+            this.menuItemTraySeparator,
+            this.menuItemTrayExit});
             // 
             // menuItemShowHide
             // 
@@ -405,16 +405,16 @@ namespace RENBEMEX.MIS.UI
             this.menuItemShowHide.Text = "Show/Hide";
             this.menuItemShowHide.Click += new System.EventHandler(this.menuItemShowHide_Click);
             // 
-            // menuItemSeperator
+            // menuItemTraySeparator
             // 
-            this.menuItemSeperator.Index = 1;
-            this.menuItemSeperator.Text = "-";
+            this.menuItemTraySeparator.Index = 1;
+            this.menuItemTraySeparator.Text = "-";
             // 
-            // menuItem8
+            // menuItemTrayExit
             // 
-            this.menuItem8.Index = 2;
-            this.menuItem8.Text = "Exit";
-            this.menuItem8.Click += new System.EventHandler(this.menuItem8_Click);
+            this.menuItemTrayExit.Index = 2;
+            this.menuItemTrayExit.Text = "Exit";
+            this.menuItemTrayExit.Click += new System.EventHandler(this.menuItemTrayExit_Click);
             // 
             // StatusBarNotification
             // 
@@ -730,14 +730,14 @@ namespace RENBEMEX.MIS.UI
                 menuItemUtilPassworProtect.Checked = false;
 
             if (Constants.ConstantsObj.EnableLogConectionDetails)
-                menuItem2.Checked = true;
+                menuItemConnectionDetails.Checked = true;
             else
-                menuItem2.Checked = false;
+                menuItemConnectionDetails.Checked = false;
 
             if (Constants.ConstantsObj.EnableReceivingDetails)
-                menuItem5.Checked = true;
+                menuItemReceiverDetails.Checked = true;
             else
-                menuItem5.Checked = false;
+                menuItemReceiverDetails.Checked = false;
             //Display Log
             Notifier.Notify(string.Format("*** {0} {1} ***", menuItemUtilPassworProtect.Text.Trim(new char[] { '&' }), GetPasswordProtectionStatus(menuItemUtilPassworProtect.Checked).PadRight(7)));
         }
@@ -778,7 +778,7 @@ namespace RENBEMEX.MIS.UI
 
         #endregion
 
-        private void menuItem3_Click(object sender, EventArgs e)
+        private void menuItemExit_Click(object sender, EventArgs e)
         {
             FormMessageBox f = new FormMessageBox("Exit", "Do You Want To Exit ?", "Create Dump File");
             f.RegisterEvent += GenerateDumpFile;
@@ -835,7 +835,7 @@ namespace RENBEMEX.MIS.UI
             this.Visible = !this.Visible;
         }
 
-        private void menuItem8_Click(object sender, EventArgs e)
+        private void menuItemTrayExit_Click(object sender, EventArgs e)
         {
             ExitApp();
         }
@@ -961,23 +961,23 @@ namespace RENBEMEX.MIS.UI
         /// <summary>
         /// Flips the connection-detail logging flag and keeps the checkmark in step with it.
         /// </summary>
-        private void menuItem2_Click(object sender, EventArgs e)
+        private void menuItemConnectionDetails_Click(object sender, EventArgs e)
         {
-            if (menuItem2.Checked)
-                Constants.ConstantsObj.EnableLogConectionDetails = menuItem2.Checked = false;
+            if (menuItemConnectionDetails.Checked)
+                Constants.ConstantsObj.EnableLogConectionDetails = menuItemConnectionDetails.Checked = false;
             else
-                Constants.ConstantsObj.EnableLogConectionDetails = menuItem2.Checked = true;
+                Constants.ConstantsObj.EnableLogConectionDetails = menuItemConnectionDetails.Checked = true;
         }
 
         /// <summary>
         /// Flips the receiving-details logging flag and keeps the checkmark in step with it.
         /// </summary>
-        private void menuItem5_Click(object sender, EventArgs e)
+        private void menuItemReceiverDetails_Click(object sender, EventArgs e)
         {
-            if (menuItem5.Checked)
-                Constants.ConstantsObj.EnableReceivingDetails = menuItem5.Checked = false;
+            if (menuItemReceiverDetails.Checked)
+                Constants.ConstantsObj.EnableReceivingDetails = menuItemReceiverDetails.Checked = false;
             else
-                Constants.ConstantsObj.EnableReceivingDetails = menuItem5.Checked = true;
+                Constants.ConstantsObj.EnableReceivingDetails = menuItemReceiverDetails.Checked = true;
         }
     }//eoc
 }
