@@ -16,10 +16,10 @@ namespace RENBEMEX.MIS.UI
 
 		private RENBEMEX.MIS.Distributor.InfoDistributor m_InfoDistributor;
 
-		private CheckBox checkBox1;
-		private System.Windows.Forms.Button button1;
-		private System.Windows.Forms.Button button2;
-		private System.Windows.Forms.Button button3;
+		private CheckBox chkOverrideMarketEvents;
+		private System.Windows.Forms.Button btnStart;
+		private System.Windows.Forms.Button btnStop;
+		private System.Windows.Forms.Button btnCancel;
 		/// <summary>
 		/// Required designer variable.
 		/// </summary>
@@ -57,56 +57,56 @@ namespace RENBEMEX.MIS.UI
 		/// </summary>
 		private void InitializeComponent()
 		{
-			this.checkBox1 = new System.Windows.Forms.CheckBox();
-			this.button1 = new System.Windows.Forms.Button();
-			this.button2 = new System.Windows.Forms.Button();
-			this.button3 = new System.Windows.Forms.Button();
+			this.chkOverrideMarketEvents = new System.Windows.Forms.CheckBox();
+			this.btnStart = new System.Windows.Forms.Button();
+			this.btnStop = new System.Windows.Forms.Button();
+			this.btnCancel = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
-			// checkBox1
+			// chkOverrideMarketEvents
 			// 
-			this.checkBox1.Location = new System.Drawing.Point(16, 64);
-			this.checkBox1.Name = "checkBox1";
-			this.checkBox1.Size = new System.Drawing.Size(288, 24);
-			this.checkBox1.TabIndex = 0;
-			this.checkBox1.Text = "Override Market Events. ";
+			this.chkOverrideMarketEvents.Location = new System.Drawing.Point(16, 64);
+			this.chkOverrideMarketEvents.Name = "chkOverrideMarketEvents";
+			this.chkOverrideMarketEvents.Size = new System.Drawing.Size(288, 24);
+			this.chkOverrideMarketEvents.TabIndex = 0;
+			this.chkOverrideMarketEvents.Text = "Override Market Events. ";
 			// 
-			// button1
+			// btnStart
 			// 
-			this.button1.Location = new System.Drawing.Point(16, 32);
-			this.button1.Name = "button1";
-			this.button1.Size = new System.Drawing.Size(88, 24);
-			this.button1.TabIndex = 1;
-			this.button1.Text = "Start";
-			this.button1.Click += new System.EventHandler(this.button1_Click);
+			this.btnStart.Location = new System.Drawing.Point(16, 32);
+			this.btnStart.Name = "btnStart";
+			this.btnStart.Size = new System.Drawing.Size(88, 24);
+			this.btnStart.TabIndex = 1;
+			this.btnStart.Text = "Start";
+			this.btnStart.Click += new System.EventHandler(this.btnStart_Click);
 			// 
-			// button2
+			// btnStop
 			// 
-			this.button2.Location = new System.Drawing.Point(120, 32);
-			this.button2.Name = "button2";
-			this.button2.Size = new System.Drawing.Size(88, 24);
-			this.button2.TabIndex = 1;
-			this.button2.Text = "Stop";
-			this.button2.Click += new System.EventHandler(this.button2_Click);
+			this.btnStop.Location = new System.Drawing.Point(120, 32);
+			this.btnStop.Name = "btnStop";
+			this.btnStop.Size = new System.Drawing.Size(88, 24);
+			this.btnStop.TabIndex = 1;
+			this.btnStop.Text = "Stop";
+			this.btnStop.Click += new System.EventHandler(this.btnStop_Click);
 			// 
-			// button3
+			// btnCancel
 			// 
-			this.button3.Location = new System.Drawing.Point(224, 32);
-			this.button3.Name = "button3";
-			this.button3.Size = new System.Drawing.Size(88, 24);
-			this.button3.TabIndex = 1;
-			this.button3.Text = "Cancel";
-			this.button3.Click += new System.EventHandler(this.button3_Click);
+			this.btnCancel.Location = new System.Drawing.Point(224, 32);
+			this.btnCancel.Name = "btnCancel";
+			this.btnCancel.Size = new System.Drawing.Size(88, 24);
+			this.btnCancel.TabIndex = 1;
+			this.btnCancel.Text = "Cancel";
+			this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
 			// 
 			// FormRoundRobin
 			// 
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(322, 103);
 			this.ControlBox = false;
-			this.Controls.Add(this.button1);
-			this.Controls.Add(this.checkBox1);
-			this.Controls.Add(this.button2);
-			this.Controls.Add(this.button3);
+			this.Controls.Add(this.btnStart);
+			this.Controls.Add(this.chkOverrideMarketEvents);
+			this.Controls.Add(this.btnStop);
+			this.Controls.Add(this.btnCancel);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.MinimizeBox = false;
@@ -118,10 +118,10 @@ namespace RENBEMEX.MIS.UI
 		}
 		#endregion
 
-		private void button1_Click(object sender, EventArgs e)
+		private void btnStart_Click(object sender, EventArgs e)
 		{
 			// Start passes true as the first argument; the check box decides the override flag.
-			if( checkBox1.Checked )
+			if( chkOverrideMarketEvents.Checked )
 			{
 				m_InfoDistributor.SetRoundRobinState( true,true );
 			}
@@ -132,10 +132,10 @@ namespace RENBEMEX.MIS.UI
 			this.Hide();
 		}
 
-		private void button2_Click(object sender, EventArgs e)
+		private void btnStop_Click(object sender, EventArgs e)
 		{
 			// Stop passes the same override flag as Start, only with false as the first argument.
-			if( checkBox1.Checked )
+			if( chkOverrideMarketEvents.Checked )
 			{
 				m_InfoDistributor.SetRoundRobinState( false,true );
 			}
@@ -147,7 +147,7 @@ namespace RENBEMEX.MIS.UI
 
 		}
 
-		private void button3_Click(object sender, EventArgs e)
+		private void btnCancel_Click(object sender, EventArgs e)
 		{
 			this.Hide();
 		}

@@ -27,7 +27,7 @@ namespace RENBEMEX.MIS.UI
         private Store m_Bhavcopy;
         private InfoDistributor m_Distributor;
         private PacketsInfo m_RecdPackets;
-        private System.Windows.Forms.Timer timer1;
+        private System.Windows.Forms.Timer timerRefresh;
         private HashDataGrid hashDataGrid;
         /// <summary>
         /// Row labels are HashDataGrid keys, and UpdateValues must use exactly the same strings for
@@ -118,7 +118,7 @@ namespace RENBEMEX.MIS.UI
             this.components = new System.ComponentModel.Container();
             System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(FormStatistics));
             this.datagridStats = new System.Windows.Forms.DataGrid();
-            this.timer1 = new System.Windows.Forms.Timer(this.components);
+            this.timerRefresh = new System.Windows.Forms.Timer(this.components);
             ((System.ComponentModel.ISupportInitialize)(this.datagridStats)).BeginInit();
             this.SuspendLayout();
             // 
@@ -132,11 +132,11 @@ namespace RENBEMEX.MIS.UI
             this.datagridStats.Size = new System.Drawing.Size(296, 271);
             this.datagridStats.TabIndex = 0;
             // 
-            // timer1
+            // timerRefresh
             // 
-            this.timer1.Enabled = true;
-            this.timer1.Interval = 1000;
-            this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
+            this.timerRefresh.Enabled = true;
+            this.timerRefresh.Interval = 1000;
+            this.timerRefresh.Tick += new System.EventHandler(this.timerRefresh_Tick);
             // 
             // FormStatistics
             // 
@@ -158,10 +158,10 @@ namespace RENBEMEX.MIS.UI
         #endregion
 
         /// <summary>
-        /// Timer1 is enabled with a 1000 ms interval, so the counters refresh every second on the
+        /// timerRefresh is enabled with a 1000 ms interval, so the counters refresh every second on the
         /// UI thread, even while the form is hidden.
         /// </summary>
-        private void timer1_Tick(object sender, System.EventArgs e)
+        private void timerRefresh_Tick(object sender, System.EventArgs e)
         {
             UpdateValues();
         }
