@@ -31,7 +31,7 @@ namespace RENBEMEX.MIS.UI
                 MarketToday.StartInfo.FileName     = sAppExeName;
                 // The working directory is resolved from the current directory at call time, so a
                 // change of current directory moves where the helper runs.
-                MarketToday.StartInfo.WorkingDirectory = System.Environment.CurrentDirectory.ToString() + "\\MISDlls\\\\MarketToday";
+                MarketToday.StartInfo.WorkingDirectory = System.Environment.CurrentDirectory + "\\MISDlls\\\\MarketToday";
                 MarketToday.StartInfo.WindowStyle = ProcessWindowStyle.Minimized;
                 MarketToday.Start();
                 return true;
@@ -46,7 +46,7 @@ namespace RENBEMEX.MIS.UI
             try
             {
                 IPCMemApp.StartInfo.FileName = sAppExeName;
-                IPCMemApp.StartInfo.WorkingDirectory = System.Environment.CurrentDirectory.ToString() + "\\MISDlls\\\\ReservedFeedHandler";
+                IPCMemApp.StartInfo.WorkingDirectory = System.Environment.CurrentDirectory + "\\MISDlls\\\\ReservedFeedHandler";
                 IPCMemApp.StartInfo.WindowStyle = ProcessWindowStyle.Minimized;
                 IPCMemApp.Start();
                 return true;

@@ -79,12 +79,12 @@ namespace RENBEMEX.MIS.UI
         private Assembly FormMISUI_AssemblyResolve(
              object sender, ResolveEventArgs args)
         {
-            string sFileName = Environment.CurrentDirectory.ToString() + "\\MIS.bin";
+            string sFileName = Environment.CurrentDirectory + "\\MIS.bin";
             try
             {
                 AppDomain curDomain = (AppDomain)sender;
 
-                Byte[] bData = loadFile(Environment.CurrentDirectory.ToString() + "\\MISDlls\\" + args.Name);
+                Byte[] bData = loadFile(Environment.CurrentDirectory + "\\MISDlls\\" + args.Name);
                 int nLength = bData.Length;
 
                 if (bData != null && bData.Length > 0)
@@ -478,7 +478,7 @@ namespace RENBEMEX.MIS.UI
                 formNotifierLogs.Show();
 
                 m_Config = new AppConfig();
-                m_Config.ReadXML(Environment.CurrentDirectory.ToString() + "\\MISDlls\\Config.xml");
+                m_Config.ReadXML(Environment.CurrentDirectory + "\\MISDlls\\Config.xml");
                
                 #region Check "ROUND ROBIN" Enabled or Not
                 if (Constants.ConstantsObj.ROUNDROBIN_Enabled)
@@ -637,9 +637,9 @@ namespace RENBEMEX.MIS.UI
         {
             TCPDeliveryServer.startMarketToday.WaitOne();
             if (
-                ExecuteApplication.bAppExeExists(Environment.CurrentDirectory.ToString() + @"\MISDlls\MarketToday\MarketToday.UI.exe")
+                ExecuteApplication.bAppExeExists(Environment.CurrentDirectory + @"\MISDlls\MarketToday\MarketToday.UI.exe")
                 && !ExecuteApplication.IsAppRunning("MarketToday.UI")
-                && ExecuteApplication.ExecuteApp(Environment.CurrentDirectory.ToString() + @"\MISDlls\MarketToday\MarketToday.UI.exe")
+                && ExecuteApplication.ExecuteApp(Environment.CurrentDirectory + @"\MISDlls\MarketToday\MarketToday.UI.exe")
               )
             {
                 Notifier.Notify("Market Today exe Started Successfuly");
@@ -662,9 +662,9 @@ namespace RENBEMEX.MIS.UI
         {
             TCPDeliveryServer.startMarketToday.WaitOne();
             if (
-                ExecuteApplication.bAppExeExists(Environment.CurrentDirectory.ToString() + @"\MISDlls\ReservedFeedHandler\ReservedFeedHandler.exe")
+                ExecuteApplication.bAppExeExists(Environment.CurrentDirectory + @"\MISDlls\ReservedFeedHandler\ReservedFeedHandler.exe")
                 && !ExecuteApplication.IsAppRunning("ReservedFeedHandler")
-                && ExecuteApplication.ExecuteIPCApp(Environment.CurrentDirectory.ToString() + @"\MISDlls\ReservedFeedHandler\ReservedFeedHandler.exe")
+                && ExecuteApplication.ExecuteIPCApp(Environment.CurrentDirectory + @"\MISDlls\ReservedFeedHandler\ReservedFeedHandler.exe")
               )
             {
                 Notifier.Notify("ReservedFeedHandler.exe Started Successfuly");
@@ -889,7 +889,7 @@ namespace RENBEMEX.MIS.UI
             // Constants.xml is deleted and then written again from ConstantsObj, so every
             // constant, not only the password flag, is saved in its current state. Cancelling
             // either dialog returns early, before this point, and the file is left alone.
-            string sConstantsFilePath = System.Environment.CurrentDirectory.ToString() + "\\MISDlls\\Constants.xml";
+            string sConstantsFilePath = System.Environment.CurrentDirectory + "\\MISDlls\\Constants.xml";
             System.IO.File.Delete(sConstantsFilePath);
             Constants.ConstantsObj.Save(sConstantsFilePath);
 
