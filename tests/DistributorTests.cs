@@ -83,8 +83,8 @@ namespace RENBEMEX.MIS.UI.Tests
                 Assert.Equal(1, handler.DeliveryServer.CurrentConnections);
                 Assert.Equal(2, subscriber.PacketsRecv);
                 Assert.Equal(2, subscriber.RecordCount);
-                Assert.Equal(16 + 4 + 16, subscriber.ClientStatistics.TotalByteRecv);
-                Assert.True(TestSupport.WaitFor(() => subscriber.ClientStatistics.SendCount >= 1 && subscriber.ClientStatistics.TotalByteSend == 16 + Constants.ConstantsObj.ProductVersion.Length + 16 + 10));
+                Assert.Equal(MISPacket.HeaderLength + 4 + MISPacket.HeaderLength, subscriber.ClientStatistics.TotalByteRecv);
+                Assert.True(TestSupport.WaitFor(() => subscriber.ClientStatistics.SendCount >= 1 && subscriber.ClientStatistics.TotalByteSend == MISPacket.HeaderLength + Constants.ConstantsObj.ProductVersion.Length + MISPacket.HeaderLength + 10));
                 bool log = true;
                 Assert.Equal(new ArrayList { "1:101" }, handler.GetSubscriptionList(subscriber.SubscriberId, ref log));
                 Assert.Equal(Constants.ConstantsObj.EnableLogConectionDetails, log);

@@ -55,7 +55,7 @@ namespace RENBEMEX.MIS.UI.Tests
                 Assert.Equal(1, server.Store.Packets.MBOBMP);
                 StoreItem item = server.Store.GetStore("MBOMBPStore").GetAllData()[0];
                 Assert.Equal("1:101", item.Key);
-                Assert.Equal("bid ask", Encoding.ASCII.GetString(item.GetData(), 16, 7));
+                Assert.Equal("bid ask", Encoding.ASCII.GetString(item.GetData(), MISPacket.HeaderLength, 7));
                 Assert.Equal("9.9.1", Constants.ConstantsObj.ProductVersion);
                 Assert.True(Constants.ConstantsObj.ProductVersionReceived);
             }
